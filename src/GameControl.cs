@@ -299,7 +299,7 @@ public class GameControl : MonoBehaviour {
 			Destroy (item.gameObject);
 		}
 
-		UIEventListener[] towers = tower_list.GetComponentsInChildren<UIEventListener> ();
+		UIEventListener[] towers = tower_list.GetComponentsInChildren<UIEventListener> (true);
 		foreach (UIEventListener tower in towers) {
 			Destroy (tower.gameObject);
 			// Repeated once per tower, with the same result as a single reset.

@@ -74,7 +74,7 @@ public class Obstacle : MonoBehaviour
 	/// One target at a time: clicking the current target clears it, and clicking another obstacle
 	/// moves the selection.
 	/// </summary>
-	public void On_Obstacle_Click (GameObject click) {
+	public static void On_Obstacle_Click (GameObject click) {
 		GameObject select = click.transform.FindChild ("Selected").gameObject;
 		
 		if (Scene_Map.instance.point_enemy == null) {
