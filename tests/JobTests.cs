@@ -190,4 +190,279 @@ public class JobTests
 		Assert.Equal ("1", p.Text ("Waves/Label_Wave"));
 		Assert.True (p.Shown ("Enemy_Root/0"));
 	}
+
+	[Fact]
+	public void The_tutorial_runs_steps_1_to_7 ()
+	{
+		p.Click ("Button_Mode_1");
+		p.Click ("1");
+		p.Click ("1");
+		Assert.True (p.Shown ("Help/Step1"));
+		Assert.False (p.Shown ("Ready"));
+		p.Click ("Grid_Map/215");
+		Assert.True (p.Shown ("Help/Step2"));
+		p.Wait (0.1f);
+		p.Click ("Tower_List/1001");
+		Assert.True (p.Shown ("Help/Step3"));
+		p.Select (215);
+		Assert.True (p.Shown ("Help/Step4"));
+		p.Click ("Button_Up");
+		Assert.True (p.Shown ("Help/Step5"));
+		p.Click ("Obstacle_Root/0");
+		p.Until (() => p.Shown ("Help/Step6"));
+		Assert.False (p.Shown ("Help/Step5"));
+		p.Click ("Button_Speed");
+		Assert.False (p.Shown ("Help/Step6"));
+		Assert.False (Scene_Map.instance.isHelp);
+		Assert.Equal ("ui-3", p.Sprite ("Ready/Count"));
+	}
+
+	[Fact]
+	public void Building_takes_a_free_cell_and_the_price ()
+	{
+		p.Open (2, 1);
+		p.Click ("Grid_Map/74");
+		Assert.True (p.Shown ("Button_Create"));
+		p.Wait (0.1f);
+		p.Click ("Tower_List/3001");
+		Assert.Equal (290, p.Gold);
+		Assert.True (p.Shown ("Grid_Map/74/3001"));
+		Assert.False (p.Shown ("Button_Create"));
+		p.Build (144, 3001);
+		p.Click ("Grid_Map/214");
+		Assert.Equal ("Pric0", p.Sprite ("Tower_List/6001"));
+		Assert.False (p.Clickable ("Tower_List/6001"));
+		Assert.Equal ("Pric1", p.Sprite ("Tower_List/1001"));
+		p.Click ("Grid_Map/214");
+		Assert.False (p.Shown ("Button_Create"));
+		p.Click ("Grid_Map/3");
+		Assert.True (p.Shown ("Forbidden"));
+		Assert.Equal (p.Find ("Grid_Map/3").transform.position, p.Find ("Forbidden").transform.position);
+		Assert.False (p.Shown ("Button_Create"));
+		p.Wait (1.1f);
+		Assert.False (p.Shown ("Forbidden"));
+	}
+
+	[Fact]
+	public void Upgrading_and_selling_change_the_tower_and_the_gold ()
+	{
+		p.Open (1, 2);
+		p.Build (144, 1001);
+		p.Select (144);
+		Assert.Equal ("180", p.Text ("Button_Up/Label"));
+		Assert.Equal ("80", p.Text ("Button_Sell/Label"));
+		p.Click ("Button_Up");
+		p.Wait (0.1f);
+		Assert.Equal (2720, p.Gold);
+		Assert.True (p.Shown ("Grid_Map/144/1002"));
+		Assert.False (p.Shown ("Grid_Map/144/1001"));
+		p.Select (144);
+		p.Click ("Button_Up");
+		p.Wait (0.1f);
+		p.Select (144);
+		Assert.Equal (2460, p.Gold);
+		Assert.Equal ("ui-TOP", p.Sprite ("Button_Up"));
+		Assert.Equal ("", p.Text ("Button_Up/Label"));
+		Assert.False (p.Clickable ("Button_Up"));
+		p.Click ("Button_Sell");
+		p.Wait (0.1f);
+		Assert.Equal (2892, p.Gold);
+		Assert.False (p.Shown ("Grid_Map/144/1003"));
+		Assert.Equal (Grid_Node.Grid_Type.available, p.Find ("Grid_Map/144").GetComponent<Grid_Node> ().grid_type);
+	}
+
+	[Theory]
+	[InlineData (1001)]
+	[InlineData (2001)]
+	[InlineData (3001)]
+	[InlineData (4001)]
+	[InlineData (5001)]
+	[InlineData (6001)]
+	[InlineData (7001)]
+	[InlineData (8001)]
+	[InlineData (9001)]
+	[InlineData (11001)]
+	[InlineData (12001)]
+	public void Each_attack_type_damages_its_target (int tower)
+	{
+		p.Open (1, 2);
+		p.Build (144, tower);
+		int gold = p.Gold;
+		p.Click ("Obstacle_Root/0");
+		Obstacle obstacle = p.Find ("Obstacle_Root/0").GetComponent<Obstacle> ();
+		UISlider hp = obstacle.transform.FindChild ("Slider_HP").GetComponent<UISlider> ();
+		p.Until (() => hp.value > 0, 2);
+		Assert.Equal (tower == 11001, obstacle.isPoison);
+		Assert.Equal (tower == 12001, p.Gold > gold);
+	}
+
+	[Theory]
+	[InlineData (2001)]
+	[InlineData (6001)]
+	public void Slowing_towers_slow_monsters (int tower)
+	{
+		p.Open (1, 2);
+		p.Build (72, tower);
+		p.Until (() => p.Shown ("Enemy_Root/0"));
+		Enemy enemy = p.Find ("Enemy_Root/0").GetComponent<Enemy> ();
+		Assert.Equal (0.3f, enemy.move_speed);
+		p.Until (() => enemy.move_speed < 0.3f, 5);
+	}
+
+	[Fact]
+	public void A_click_chooses_the_towers_target_and_a_second_lets_it_go ()
+	{
+		p.Open (1, 2);
+		p.Build (72, 1001);
+		Tower tower = p.Find ("Grid_Map/72/1001").GetComponent<Tower> ();
+		GameObject obstacle = p.Find ("Obstacle_Root/0");
+		p.Until (() => p.Shown ("Enemy_Root/0"));
+		GameObject enemy = p.Find ("Enemy_Root/0");
+		p.Wait (0.1f);
+		Assert.Same (enemy, tower.target);
+		p.Click ("Obstacle_Root/0");
+		Assert.True (p.Shown ("Obstacle_Root/0/Selected"));
+		p.Wait (0.1f);
+		Assert.Same (obstacle, tower.target);
+		p.Click ("Enemy_Root/0");
+		Assert.True (p.Shown ("Enemy_Root/0/Selected"));
+		Assert.False (p.Shown ("Obstacle_Root/0/Selected"));
+		p.Wait (0.1f);
+		Assert.Same (enemy, tower.target);
+		p.Click ("Enemy_Root/0");
+		Assert.False (p.Shown ("Enemy_Root/0/Selected"));
+		Assert.Null (Scene_Map.instance.point_enemy);
+		p.Click ("Obstacle_Root/0");
+		p.Click ("Obstacle_Root/0");
+		Assert.False (p.Shown ("Obstacle_Root/0/Selected"));
+		Assert.Null (Scene_Map.instance.point_enemy);
+	}
+
+	[Fact]
+	public void Monsters_walk_the_path_cost_a_life_at_its_end_and_pay_when_killed ()
+	{
+		p.Open (1, 2);
+		p.Until (() => p.Shown ("Enemy_Root/0"));
+		Transform first = p.Find ("Enemy_Root/0").transform;
+		Assert.Equal (p.Find ("Grid_Map/1").transform.position, first.position);
+		p.Wait (1);
+		Assert.Equal (p.Find ("Grid_Map/1").transform.position.y, first.position.y, 4);
+		Assert.True (first.position.x > p.Find ("Grid_Map/1").transform.position.x);
+		p.Until (() => p.Text ("Label_HP") == "9");
+		Assert.Null (p.Find ("Enemy_Root/0"));
+
+		p.Build (495, 1001);
+		int gold = p.Gold;
+		p.Until (() => p.Gold > gold);
+		// The first monster within reach is one of the second wave, priced 15.
+		Assert.Equal (gold + 15, p.Gold);
+		Assert.Equal ("ui-zjjbk", p.Sprite ("Tips/0"));
+		Assert.True (p.Shown ("Bombs/0"));
+		// The gold tip floats 40 to 80 above the spot of the kill, where the bomb shows.
+		Assert.InRange (p.Find ("Tips/0").transform.localPosition.y - p.Find ("Bombs/0").transform.localPosition.y, 40, 80);
+		p.Until (() => !p.Shown ("Tips/0"), 1);
+	}
+
+	[Fact]
+	public void A_destroyed_obstacle_pays_frees_its_cell_and_the_last_shows_the_all_clear ()
+	{
+		p.Open (3, 1);
+		p.Build (144, 1001);
+		p.Click ("Obstacle_Root/0");
+		p.Until (() => !p.Shown ("Obstacle_Root/0"));
+		Assert.Equal (420, p.Gold);
+		Assert.Equal (Grid_Node.Grid_Type.available, p.Find ("Grid_Map/143").GetComponent<Grid_Node> ().grid_type);
+		Assert.True (p.Shown ("All_Clear"));
+		Assert.True (Scene_Map.instance.isAllClear);
+	}
+
+	[Fact]
+	public void Pause_menu_restart_back_and_speed ()
+	{
+		p.Open (1, 2);
+		p.Click ("Button_Pause");
+		Assert.True (GameControl.instance.gamePause);
+		Assert.Equal ("ui-ztzt2", p.Sprite ("Button_Pause"));
+		p.Click ("Button_Pause");
+		Assert.False (GameControl.instance.gamePause);
+		Assert.Equal ("ui-ztzt1", p.Sprite ("Button_Pause"));
+		p.Click ("Button_Menu");
+		Assert.True (p.Shown ("Stop_Menu"));
+		Assert.True (GameControl.instance.gamePause);
+		p.Click ("Button_Continue");
+		Assert.False (p.Shown ("Stop_Menu"));
+		Assert.False (GameControl.instance.gamePause);
+		p.Click ("Button_Speed");
+		Assert.Equal (2f, Time.timeScale);
+		Assert.Equal ("ui-bsan2", p.Sprite ("Button_Speed"));
+		p.Click ("Button_Speed");
+		Assert.Equal (1f, Time.timeScale);
+		p.Build (144, 1001);
+		p.Click ("Button_Speed");
+		p.Click ("Button_Menu");
+		p.Click ("Button_Restart");
+		p.Wait (0.1f);
+		Assert.Equal (3000, p.Gold);
+		Assert.False (p.Shown ("Grid_Map/144/1001"));
+		p.Click ("Grid_Map/144");
+		Assert.Equal (11, p.Find ("Tower_List").GetComponentsInChildren<UISprite> ().Length);
+		Assert.Equal (1f, Time.timeScale);
+		p.Click ("Button_Menu");
+		p.Click ("Button_Back");
+		Assert.True (p.Shown ("Scene_Level"));
+	}
+
+	[Fact]
+	public void Winning_saves_the_stars_and_opens_the_next_level_and_losing_shows_the_lose_view ()
+	{
+		p.Win_Tutorial ();
+		Assert.True (p.Shown ("Win"));
+		Assert.Equal ("ui-3j", p.Sprite ("Win/Star"));
+		Assert.Equal ("2", p.Text ("Win/Label_Wave"));
+		Assert.Equal (4, PlayerPrefs.GetInt ("StickDefenceLevel1001"));
+		Assert.Equal (1, PlayerPrefs.GetInt ("StickDefenceLevel1002"));
+		Assert.Equal (1, PlayerPrefs.GetInt ("StickDefenceLevelAllClear1001"));
+		p.Click ("Win/Button_Select");
+		Assert.True (p.Shown ("Scene_Level"));
+		Assert.False (p.Shown ("Win"));
+		Assert.False (p.Shown ("2/Locked"));
+
+		p = new Player ();
+		p.Open (1, 3);
+		p.Until (() => p.Shown ("Lose"));
+		Assert.Equal ("0", p.Text ("Label_HP"));
+		Assert.Equal ("1", p.Text ("Lose/Label_Wave"));
+		Assert.Equal ("3", p.Text ("Lose/Label_Total"));
+		Assert.Equal (2, PlayerPrefs.GetInt ("StickDefenceLevel1003"));
+		p.Click ("Lose/Button_Select");
+		Assert.True (p.Shown ("Scene_Level"));
+	}
+
+	[Fact]
+	public void UIViewport_fits_its_camera_between_the_markers ()
+	{
+		GameObject source = new GameObject ("Main Camera");
+		source.tag = "MainCamera";
+		source.AddComponent<Camera> ();
+		GameObject topLeft = new GameObject ("Top_Left");
+		topLeft.transform.position = new Vector3 (-0.5f, 0.5f, 0);
+		GameObject bottomRight = new GameObject ("Bottom_Right");
+		bottomRight.transform.position = new Vector3 (0.5f, -0.5f, 0);
+		GameObject go = new GameObject ("Viewport");
+		Camera camera = go.AddComponent<Camera> ();
+		UIViewport viewport = go.AddComponent<UIViewport> ();
+		viewport.topLeft = topLeft.transform;
+		viewport.bottomRight = bottomRight.transform;
+		viewport.fullSize = 2;
+		p.Wait (0.05f);
+		Assert.Equal (267f / 854, camera.rect.x, 4);
+		Assert.Equal (0.25f, camera.rect.y, 4);
+		Assert.Equal (320f / 854, camera.rect.width, 4);
+		Assert.Equal (0.5f, camera.rect.height, 4);
+		Assert.Equal (1f, camera.orthographicSize, 4);
+		Assert.True (camera.enabled);
+		topLeft.SetActive (false);
+		p.Wait (0.05f);
+		Assert.False (camera.enabled);
+	}
 }

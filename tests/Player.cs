@@ -28,6 +28,17 @@ public class Player
 		game.Wait (seconds);
 	}
 
+	/// <summary>
+	/// Plays on in steps of a tenth of a second until done holds, at most for seconds.
+	/// </summary>
+	public void Until (System.Func<bool> done, float seconds = 30)
+	{
+		for (float t = 0; !done (); t += 0.1f) {
+			Assert.True (t < seconds, "not reached in time");
+			Wait (0.1f);
+		}
+	}
+
 	public GameObject Find (string name)
 	{
 		return game.Find (name);
@@ -53,13 +64,14 @@ public class Player
 	}
 
 	/// <summary>
-	/// Opens a level from the main menu with its save value: 1 is a first visit, and 2 (one star)
-	/// goes straight to the countdown.
+	/// Opens a level from the main menu with its save value: 1 is a first visit, 2 (one star)
+	/// goes straight to the countdown, and 0 keeps what is saved.
 	/// </summary>
 	public void Open (int chapter, int level, int saved = 2)
 	{
 		PlayerPrefs.SetInt ("StickDefenceChapter" + chapter, 1);
-		PlayerPrefs.SetInt ("StickDefenceLevel" + (chapter * 1000 + level), saved);
+		if (saved > 0)
+			PlayerPrefs.SetInt ("StickDefenceLevel" + (chapter * 1000 + level), saved);
 		Click ("Button_Mode_1");
 		Click (chapter.ToString ());
 		Click (level.ToString ());
