@@ -94,7 +94,6 @@ public class Enemy : MonoBehaviour
 
 	void Death ()
 	{
-		isDeath = true;
 		TowerManager.instance.GoldChange (price, true);
 		TipsManager.instance.Money_Tips (transform.localPosition, price);
 		BombsManager.instance.Show_Bomb (transform.position);

@@ -407,9 +407,14 @@ public class JobTests
 		p.Click ("Grid_Map/144");
 		Assert.Equal (11, p.Find ("Tower_List").GetComponentsInChildren<UISprite> ().Length);
 		Assert.Equal (1f, Time.timeScale);
+		p.Until (() => p.Shown ("Enemy_Root/0"));
 		p.Click ("Button_Menu");
 		p.Click ("Button_Back");
 		Assert.True (p.Shown ("Scene_Level"));
+		// The waves of the level that was left stop with it.
+		p.Click ("2");
+		p.Wait (3);
+		Assert.False (p.Shown ("Enemy_Root/0"));
 	}
 
 	[Fact]

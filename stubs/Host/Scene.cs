@@ -273,7 +273,9 @@ namespace Host
 				if (tower.attack_type == 5)
 					tower.bullet = Sprite ("Beam", prefab.transform, 0, 0, 10, 2, false).gameObject;
 				Resources.Register ("Prefabs/" + id, prefab);
-				Resources.Register ("Atlas/Game/Towers/" + item.Attributes ["atlas"].Value, Atlas (assets));
+				string atlas = "Atlas/Game/Towers/" + item.Attributes ["atlas"].Value;
+				if (Resources.Load<GameObject> (atlas) == null)
+					Resources.Register (atlas, Atlas (assets));
 			}
 			foreach (XmlNode item in Load ("XMLs/Chapters", "Chapter"))
 				Resources.Register ("Atlas/Game/Levels/Level_" + item.Attributes ["id"].Value, Atlas (assets));
