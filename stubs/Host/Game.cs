@@ -50,7 +50,7 @@ namespace Host
 
 		/// <summary>
 		/// Sends OnClick to the active object with an enabled BoxCollider and a non-zero scale whose
-		/// name, or the end of whose path, is name.
+		/// name, or the end of whose path, is name, then runs the rest of that frame.
 		/// </summary>
 		public string Click (string name)
 		{
@@ -58,6 +58,7 @@ namespace Host
 			if (go == null)
 				return "nothing to click named " + name;
 			go.SendMessage ("OnClick");
+			Engine.Tick (Step);
 			return "";
 		}
 
@@ -86,8 +87,9 @@ namespace Host
 		}
 
 		/// <summary>
-		/// The active objects under name (all of them when it is null) as an indented tree, with each
-		/// label's text and each sprite's name.
+		/// The active objects with a non-zero scale under name (all of them when it is null) as an
+		/// indented tree, with each one's position on screen in pixels from its centre, each label's
+		/// text, each sprite's name and each toggle's state.
 		/// </summary>
 		public string Show (string name)
 		{
@@ -108,15 +110,19 @@ namespace Host
 
 		static void Print (GameObject go, int depth, StringBuilder text)
 		{
-			if (!go.activeSelf)
+			Vector3 scale = go.transform.lossyScale, pos = go.transform.position * 320;
+			if (!go.activeSelf || scale.x == 0 || scale.y == 0)
 				return;
-			text.Append (' ', depth * 2).Append (go.name);
+			text.Append (' ', depth * 2).Append (go.name).Append (" (").Append ((int)Math.Round (pos.x)).Append (", ").Append ((int)Math.Round (pos.y)).Append (')');
 			UILabel label = go.GetComponent<UILabel> ();
 			if (label != null)
 				text.Append (" \"").Append (label.text).Append ('"');
 			UISprite sprite = go.GetComponent<UISprite> ();
 			if (sprite != null && !string.IsNullOrEmpty (sprite.spriteName))
 				text.Append (" [").Append (sprite.spriteName).Append (']');
+			UIToggle toggle = go.GetComponent<UIToggle> ();
+			if (toggle != null)
+				text.Append (toggle.value ? " on" : " off");
 			text.AppendLine ();
 			foreach (Transform child in go.transform.children)
 				Print (child.gameObject, depth + 1, text);
