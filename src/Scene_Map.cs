@@ -79,6 +79,10 @@ public class Scene_Map : Scene_Base
 		// tweenEnd, showing "ui-3", "ui-2", "ui-1", "ui-0".
 		count = 3;
 		tween = sprite_count.GetComponent<TweenScale> ();
+		// The screen is reused, so a level starts from no all-clear and no tutorial step.
+		isAllClear = isHelp = false;
+		for (int i = 1; i <= 6; i++)
+			NGUITools.SetActive (help.transform.FindChild ("Step" + i).gameObject, false);
 		//生成地图
 		Spawn_Grid ();
 
@@ -248,10 +252,12 @@ public class Scene_Map : Scene_Base
 			if(GameControl.instance.gamePause)
 			{
 				button_pause.spriteName = "ui-ztzt2";
+				Pause_Game ();
 			}
 			else
 			{
 				button_pause.spriteName = "ui-ztzt1";
+				Continue_Game ();
 			}
 		} else if(_click.name.Equals("Button_Speed")) {
             // Speed toggles between 1x and 2x only.

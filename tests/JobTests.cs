@@ -202,6 +202,7 @@ public class JobTests
 		p.Click ("Grid_Map/215");
 		Assert.True (p.Shown ("Help/Step2"));
 		p.Wait (0.1f);
+		Assert.False (p.Shown ("Tower_List/2001"));
 		p.Click ("Tower_List/1001");
 		Assert.True (p.Shown ("Help/Step3"));
 		p.Select (215);
@@ -383,9 +384,13 @@ public class JobTests
 		p.Click ("Button_Pause");
 		Assert.True (GameControl.instance.gamePause);
 		Assert.Equal ("ui-ztzt2", p.Sprite ("Button_Pause"));
+		Assert.True (p.Shown ("Paused"));
+		Assert.False (p.Shown ("Waves"));
 		p.Click ("Button_Pause");
 		Assert.False (GameControl.instance.gamePause);
 		Assert.Equal ("ui-ztzt1", p.Sprite ("Button_Pause"));
+		Assert.False (p.Shown ("Paused"));
+		Assert.True (p.Shown ("Waves"));
 		p.Click ("Button_Menu");
 		Assert.True (p.Shown ("Stop_Menu"));
 		Assert.True (GameControl.instance.gamePause);

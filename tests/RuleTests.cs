@@ -102,6 +102,27 @@ public class RuleTests
 	}
 
 	[Fact]
+	public void A_level_keeps_neither_the_last_levels_all_clear_nor_its_tutorial_step ()
+	{
+		PlayerPrefs.SetInt ("StickDefenceLevel1002", 2);
+		p.Open (1, 1, 1);
+		p.Find ("Obstacle_Root/0").GetComponent<Obstacle> ().On_Hit (1000);
+		Assert.True (Scene_Map.instance.isAllClear);
+		p.Click ("Grid_Map/215");
+		Assert.True (p.Shown ("Help/Step2"));
+		p.Click ("Grid_Map/215");
+		p.Click ("Button_Menu");
+		p.Click ("Button_Back");
+		p.Click ("2");
+		Assert.False (p.Shown ("Help/Step2"));
+		p.Build (144, 1001);
+		Assert.False (p.Shown ("Help/Step3"));
+		GameControl.instance.GameOver ();
+		Assert.True (p.Shown ("Win"));
+		Assert.False (PlayerPrefs.HasKey ("StickDefenceLevelAllClear1002"));
+	}
+
+	[Fact]
 	public void A_pointed_target_out_of_range_falls_back_to_monsters_in_range ()
 	{
 		p.Open (1, 2);
