@@ -110,9 +110,9 @@ namespace Host
 
 		static void Print (GameObject go, int depth, StringBuilder text)
 		{
-			Vector3 scale = go.transform.lossyScale, pos = go.transform.position * 320;
-			if (!go.activeSelf || scale.x == 0 || scale.y == 0)
+			if (!go.activeSelf || !Scaled (go))
 				return;
+			Vector3 pos = go.transform.position * 320;
 			text.Append (' ', depth * 2).Append (go.name).Append (" (").Append ((int)Math.Round (pos.x)).Append (", ").Append ((int)Math.Round (pos.y)).Append (')');
 			UILabel label = go.GetComponent<UILabel> ();
 			if (label != null)
@@ -160,8 +160,14 @@ namespace Host
 		static bool Clickable (GameObject go)
 		{
 			BoxCollider box = go.GetComponent<BoxCollider> ();
+			return box != null && box.enabled && Scaled (go);
+		}
+
+		// What is scaled to zero can't be seen or clicked.
+		static bool Scaled (GameObject go)
+		{
 			Vector3 scale = go.transform.lossyScale;
-			return box != null && box.enabled && scale.x != 0 && scale.y != 0;
+			return scale.x != 0 && scale.y != 0;
 		}
 	}
 }
