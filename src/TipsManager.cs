@@ -76,8 +76,7 @@ public class TipsManager : MonoBehaviour
 		UISprite ui = _g.GetComponent<UISprite> ();
 		ui.spriteName = "ui-zjjbk";
 		ui.MakePixelPerfect ();
-		// This sets the shared template label, not a label on the cloned pop-up.
-		label.text = "++Money";
+		_g.GetComponentsInChildren<UILabel> (true) [0].text = "+" + _n;
 
 		// A new tween is added per pop-up and removed in Play_Finish, so a reused pop-up never has
 		// two tweens running.

@@ -217,9 +217,8 @@ public class Tower : MonoBehaviour {
         float cLength = Mathf.Sqrt(_c.x*_c.x + _c.y*_c.y);
         float tLength = Mathf.Sqrt(_t.x*_t.x + _t.y*_t.y);
 
-        // This divides by cLength and then multiplies by tLength. It is only a true cosine when
-        // both vectors have unit length, as the normalized direction and Vector3.up do here.
-        float angle = Mathf.Acos(cos/cLength*tLength) * Mathf.Rad2Deg;
+        // Dividing by both XY lengths gives the cosine even when the direction has a z part.
+        float angle = Mathf.Acos(cos/(cLength*tLength)) * Mathf.Rad2Deg;
 
         if (_t.x > _c.x)
             angle *= -1;

@@ -58,14 +58,14 @@ public class TowerManager : MonoBehaviour {
         mMapData = mapData;
 
         defaultGoldNums = 0;
-        // Gold is reset and then set through GoldChange so the menu's affordable and unaffordable
-        // sprites match the map's starting gold.
-        GoldChange(mapData.default_gold, false);
 
         tower_atlas = new Dictionary<string, UIAtlas>();
         tower_dictionary = new Dictionary<string, GameObject>();
 
         Init_Towers();
+        // Gold is reset and then set through GoldChange so the menu's affordable and unaffordable
+        // sprites match the map's starting gold.
+        GoldChange(mapData.default_gold, false);
 
         UIEventListener l = UIEventListener.Get(button_up.gameObject);
         l.onClick = Button_Click;

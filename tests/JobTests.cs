@@ -163,6 +163,20 @@ public class JobTests
 		Assert.False (p.Shown ("Panel_Monster"));
 		p.Click ("Button_Back");
 		Assert.True (p.Shown ("Scene_Main"));
+		// Help left on the enemy tab reopens on the tower tab.
+		p.Click ("Button_Help");
+		p.Click ("Button_Enemy");
+		p.Click ("Button_Right");
+		p.Wait (1);
+		p.Click ("Button_Back");
+		p.Click ("Button_Help");
+		p.Wait (1);
+		Assert.Equal ("1", p.Text ("Label_Current"));
+		Assert.Equal ("ui-gan", p.Sprite ("Button_Enemy"));
+		Assert.False (p.Shown ("Panel_Monster"));
+		p.Click ("Button_Enemy");
+		p.Wait (1);
+		Assert.Equal (0, p.Find ("Panel_Monster").transform.localPosition.x, 1);
 	}
 
 	[Fact]
@@ -358,6 +372,7 @@ public class JobTests
 		// The first monster within reach is one of the second wave, priced 15.
 		Assert.Equal (gold + 15, p.Gold);
 		Assert.Equal ("ui-zjjbk", p.Sprite ("Tips/0"));
+		Assert.Equal ("+15", p.Text ("Tips/0/Label"));
 		Assert.True (p.Shown ("Bombs/0"));
 		// The gold tip floats 40 to 80 above the spot of the kill, where the bomb shows.
 		Assert.InRange (p.Find ("Tips/0").transform.localPosition.y - p.Find ("Bombs/0").transform.localPosition.y, 40, 80);
