@@ -40,17 +40,12 @@ public class Scene_Help : Scene_Base
 		on_centerTower.onCenter = On_Center;
 		on_centerMonster.onCenter = On_Center;
 
-		// Help reopens on the tower tab; one left on the enemy tab is reset as Button_Tower does.
+		// Help reopens on the tower tab; one left on the enemy tab is switched back by Button_Tower.
 		if (!isTower)
 		{
-			index = 0;
-			current.text = (index + 1).ToString();
-			this.StartCoroutine(Turn());
+			On_Click(btnTowerSprite.gameObject);
 		}
 		NGUITools.SetActive(panelTower, true);
-		NGUITools.SetActive(panelMonster, false);
-		btnTowerSprite.spriteName = "ui-ptan2";
-		btnMonsterSprite.spriteName = "ui-gan";
 		isTower = true;
 		// The counter labels must agree with the Next() limits: 9 is the last tower index and 15
 		// is the last enemy index.
