@@ -133,7 +133,7 @@ public class Bullet_Mofa : MonoBehaviour {
 
 		// Turns the angle to degrees and makes it negative when the target is to the right, so the
 		// Z turn follows the direction.
-		float k = Mathf.Acos (dot / m1 * m2) * 57.29578f;
+		float k = Mathf.Acos (dot / (m1 * m2)) * 57.29578f;
 		if (_t.x > _c.x) {
 			k *= -1;
 		}
